@@ -122,7 +122,7 @@ public static class Player
         SpriteRenderer[] sprites = Object.FindObjectsOfType<SpriteRenderer>();
         var rows = sprites.Where(s => s.name.StartsWith("bg_")).GroupBy(s => s.transform.position.y).OrderByDescending(g => g.Key).ToList();
         StringBuilder screen = new StringBuilder("\nLevel " + game.txtLevel.text + "\n  ");
-        screen.AppendJoin("", Enumerable.Range(0, rows.Count > 0 ? rows[0].Count() : 0).Select(c => " " + c + "  ")).Append("\n");
+        screen.AppendJoin("", Enumerable.Range(0, rows[0].Count()).Select(c => " " + c + "  ")).Append("\n");
         for (int row = 0; row < rows.Count; row++)
         {
             screen.Append(row + " ");
