@@ -294,6 +294,7 @@ public class GameScene : MonoBehaviour
                         List<List<INDEX>> indexLst = GetAllFours(i, j);
                         if (indexLst.Count > 0)
                         {
+                            ResetColor(fourMatches);
                             SetColor(indexLst);
                         }
                         else
@@ -375,6 +376,7 @@ public class GameScene : MonoBehaviour
                     bgInstArr[subLst[j].i, subLst[j].j].GetComponent<SpriteRenderer>().color = bgColor;
                 }
                 lst.RemoveAt(i);
+                i = 0;
             }    
             else
             {

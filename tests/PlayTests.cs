@@ -97,7 +97,12 @@ public class PlayTests
         Do("tap 0 0");
         Do("tap 0 0");
         Do("tap 0 1");
-        Assert.Contains("0 *1' *1' *1  *1  ", Do("tap 0 1"));
+        Do("tap 3 0");
+        Do("tap 3 3");
+        Assert.Equal(7, Do("tap 3 1").Count(ch => ch == '*'));
+        string screen = Do("tap 0 1");
+        Assert.Contains("0 *1' *1' *1  *1  ", screen);
+        Assert.Equal(8, screen.Count(ch => ch == '*'));
         Assert.Contains("0  1'  .   1   1  ", Do("tap 0 1"));
     }
 
