@@ -552,13 +552,12 @@ public class GameScene : MonoBehaviour
     {
         Vector2[,] posArr = new Vector2[numRow, numCol];
         float cellWidth;
-        int _numCol = numCol;
 
-        cellWidth = (1f - Common.SIDE_P) * Screen.width / _numCol;
+        cellWidth = (1f - Common.SIDE_P) * Screen.width / numCol;
 
-        if (cellWidth*_numCol>Screen.height*Common.WIDTH_LIMIT_P)
+        if (cellWidth*numCol>Screen.height*Common.WIDTH_LIMIT_P)
         {
-            cellWidth = Screen.height * Common.WIDTH_LIMIT_P / _numCol;
+            cellWidth = Screen.height * Common.WIDTH_LIMIT_P / numCol;
         }    
         dw = cellWidth;
 
