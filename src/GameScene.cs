@@ -597,9 +597,7 @@ public class GameScene : MonoBehaviour
             List<INDEX> fList = new List<INDEX>();
             for (int j = i; j < i + 4; j++)
             {
-                int _i = lst[j].i;
-                int _j = lst[j].j;
-                fList.Add(new INDEX(_i,_j));
+                fList.Add(new INDEX(lst[j].i, lst[j].j));
             }
             _finalLst.Add(fList);
         }
