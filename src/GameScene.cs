@@ -21,10 +21,10 @@ public class CELLINFO
     public int bitInfo;
     public bool isVisible;
 
-    public CELLINFO(int _bitInfo, bool _isVisibile)
+    public CELLINFO(int _bitInfo, bool _isVisible)
     {
         this.bitInfo = _bitInfo;
-        this.isVisible = _isVisibile;
+        this.isVisible = _isVisible;
     }
 }
 
