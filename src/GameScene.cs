@@ -682,7 +682,7 @@ public class GameScene : MonoBehaviour
             {
                 lst.Add(new INDEX(i,j));
             }
-            isOk1 = IsFSet(lst);
+            isOk1 = IsFourSet(lst);
             if(isOk1)
                 break;
         }
@@ -695,7 +695,7 @@ public class GameScene : MonoBehaviour
             {
                 lst.Add(new INDEX(j, i));
             }
-            isOk2 = IsFSet(lst);
+            isOk2 = IsFourSet(lst);
             if (isOk2)
                 break;
         }
@@ -708,7 +708,7 @@ public class GameScene : MonoBehaviour
             {
                 lst.Add(new INDEX(i - k, k));
             }
-            isOk3 = IsFSet(lst);
+            isOk3 = IsFourSet(lst);
             if (isOk3)
                 break;
         }
@@ -723,7 +723,7 @@ public class GameScene : MonoBehaviour
                 lst.Add(new INDEX(next, k));
                 next++;
             }
-            isOk4 = IsFSet(lst);
+            isOk4 = IsFourSet(lst);
             if (isOk4)
                 break;
         }
@@ -736,7 +736,7 @@ public class GameScene : MonoBehaviour
             {
                 lst.Add(new INDEX(k, k+i));
             }
-            isOk5 = IsFSet(lst);
+            isOk5 = IsFourSet(lst);
             if (isOk5)
                 break;
         }
@@ -749,7 +749,7 @@ public class GameScene : MonoBehaviour
             {
                 lst.Add(new INDEX(i+k, k));
             }
-            isOk6 = IsFSet(lst);
+            isOk6 = IsFourSet(lst);
             if (isOk6)
                 break;
         }
@@ -758,7 +758,7 @@ public class GameScene : MonoBehaviour
         return isOk;
     }
 
-    bool IsFSet(List<INDEX> lst)
+    bool IsFourSet(List<INDEX> lst)
     {
         bool isTrue = false;
         for (int k = 0; k <= lst.Count - 4; k++)
