@@ -787,23 +787,23 @@ public class GameScene : MonoBehaviour
             int rndInt = RndInt(0,fourSets.Count);
             List<INDEX> set = fourSets[rndInt];
             fourSets.RemoveAt(rndInt);
-            int _0 = 0;
-            int _1 = 0;
+            int num0 = 0;
+            int num1 = 0;
             for(int i=0;i<set.Count;i++)
             {
                 if (cellInfo[set[i].i, set[i].j].bitInfo == 0)
-                    _0++;
+                    num0++;
                 else if (cellInfo[set[i].i, set[i].j].bitInfo == 1)
-                    _1++;
+                    num1++;
             }
-            if (_0 + _1 == 4)
+            if (num0 + num1 == 4)
             {
                 int indexInt = -1;
-                if(_0==1)
+                if(num0==1)
                 {
                     indexInt = GetIndexByVal(set, 0);
                 }    
-                else if(_1==1)
+                else if(num1==1)
                 {
                     indexInt = GetIndexByVal(set, 1);
                 }
